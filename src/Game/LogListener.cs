@@ -7,10 +7,12 @@ namespace TELVEREN.Game
     {
         void Awake()
         {
+            Log.OnLog += HandleOnLog;
         }
 
         void OnDestroy()
         {
+            Log.OnLog -= HandleOnLog;
         }
 
         /// <summary>

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace TELVEREN.Game {
+    public class FadeObjectInOut : MonoBehaviour {
+    }
+}
