@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using TELVEREN.Game;
 using UnityEngine;
@@ -17,6 +18,10 @@ public static class Program
         Console.WriteLine("== Main menu");
         SceneManager.LoadScene("MainMenu");
         Scenes.Play(91f);
+        var promo = SceneManager.GetActiveScene().GetRootGameObjects().First(go => go.name == "GetURL").GetComponent<GetURL>();
+        if (promo.prefab_CrossPromotion.activeSelf)
+            Console.WriteLine("Promo shown: \"{0}\", picture {1}x{2}", promo.promoText.text,
+                promo.promoPic.sprite.texture.width, promo.promoPic.sprite.texture.height);
 
         Console.WriteLine("== Level 1");
         SceneManager.LoadScene("Level1");
