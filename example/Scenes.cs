@@ -44,10 +44,10 @@ public static class Scenes
     /// <summary>Runs frames for the given time; a big coin that the ball reaches gets OnTriggerEnter, as the physics would send it.</summary>
     public static void Play(float seconds)
     {
-        for (float t = 0; t < seconds - 1e-4f; t += FrameLength)
+        for (int frame = (int)System.Math.Round(seconds / FrameLength); frame > 0; --frame)
         {
             Host.Frame(FrameLength);
-            foreach (var coin in BigCoins.Where(c => c.gameObject.activeSelf && GameLevel.I != null && GameLevel.Ball.position.z >= c.transform.position.z))
+            foreach (var coin in BigCoins.Where(c => c.gameObject.activeInHierarchy && GameLevel.Ball.position.z >= c.transform.position.z))
                 coin.gameObject.SendMessage("OnTriggerEnter", GameLevel.BallCollider);
         }
     }
