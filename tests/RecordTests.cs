@@ -42,6 +42,13 @@ public class RecordTests
         GameLevel.I.EndGame(false);
         Assert.Equal("101", PlayerProperties.GetBigCoinRecord(1));
         Assert.Equal(2, ObscuredPrefs.GetInt(SaveData.TOTAL_BIGCOIN_KEY));
+
+        StartLevel(false);
+        Collect(0);
+        Collect(1);
+        GameLevel.I.EndGame(true);
+        Assert.Equal("111", PlayerProperties.GetBigCoinRecord(1));
+        Assert.Equal(3, ObscuredPrefs.GetInt(SaveData.TOTAL_BIGCOIN_KEY));
     }
 
     [Fact]

@@ -3,7 +3,8 @@ using UnityEngine;
 namespace TELVEREN.Game {
 
     /// <summary>
-    /// A big coin of the level; the ball reaching it puts its index in the run's cache.
+    /// A big coin of the level; the ball reaching it puts its index in the run's cache,
+    /// unless the level's record already holds it.
     /// </summary>
     public class CollectBigCoin : MonoBehaviour {
         private int index;
@@ -13,7 +14,9 @@ namespace TELVEREN.Game {
         }
 
         private void OnTriggerEnter(Collider other) {
-            PlayerProperties.AddToBigCoinCache(index);
+            if (PlayerProperties.GetBigCoinRecord()[index] != '1') {
+                PlayerProperties.AddToBigCoinCache(index);
+            }
             gameObject.SetActive(false);
         }
     }
