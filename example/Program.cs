@@ -72,12 +72,10 @@ public static class Program
         Scenes.Play(Scenes.FrameLength);
         for (float x = 240; x <= 760; x += 40)
         {
-            Input.touches = new[] { new Touch { phase = TouchPhase.Moved, position = new Vector2(x, 600) } };
-            Input.SetAxis("Horizontal", 0.4f);
+            Input.touches = new[] { new Touch { phase = TouchPhase.Moved, position = new Vector2(x, 600), deltaPosition = new Vector2(40, 0) } };
             Scenes.Play(Scenes.FrameLength);
             Console.WriteLine("Steering: finger at {0}, ball x {1:F2}, target x {2:F2}", x, GameLevel.Ball.position.x, GameLevel.HorizontalMove.TargetX);
         }
         Input.touches = new Touch[0];
-        Input.SetAxis("Horizontal", 0f);
     }
 }

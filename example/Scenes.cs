@@ -138,8 +138,8 @@ public static class Scenes
         var verticalJump = Add<VerticalJump>(player, "autoMove", autoMove);
         var camera = Make("MainCamera", new Vector3(0, 4, -8));
         var playerControl = Add<PlayerControl>(player, "myCamera", Add<Camera>(camera), "horizontalMove", horizontalMove,
-            "editorMapDist", 10f, "mobileMapDist", 10f, "editorSensitivity", 1f, "mobileSensitivity", 1f,
-            "minEditorSens", 0.5f, "minMobileSens", 0.5f, "editorSwitchDist", 0.5f, "mobileSwitchDist", 0.5f);
+            "editorMapDist", 10f, "mobileMapDist", 10f, "editorSensitivity", 1f, "mobileSensitivity", 0.01f,
+            "minEditorSens", 0.5f, "minMobileSens", 0.005f, "editorSwitchDist", 0.5f, "mobileSwitchDist", 0.5f);
         var cameraControl = Add<CameraXPosition>(camera, "cameraXRange", 2f, "minMovement", 0.05f, "moveScale", 0.5f, "moveSpeed", 5f);
         Add<MaintainDistance>(camera);
 

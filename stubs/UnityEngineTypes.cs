@@ -113,22 +113,18 @@ namespace UnityEngine
     {
         public TouchPhase phase { get; set; }
         public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
     }
 
-    /// <summary>Touches and axes as the host sets them for the coming frames.</summary>
+    /// <summary>Touches as the host sets them for the coming frames.</summary>
     public static class Input
     {
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool simulateMouseWithTouches { get; set; } = true;
         public static Touch[] touches { get; set; } = new Touch[0];
         public static int touchCount { get { return touches.Length; } }
 
         public static Touch GetTouch(int index) { return touches[index]; }
-
-        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0f; }
-
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
     }
 
     public static class Screen

@@ -75,6 +75,7 @@ public class FoundationTests
     public void RandomPicksFollowWeightsAndChances()
     {
         Assert.Equal(new[] { 250000, 1000000 }, Utils.ConvertWeightToPercentile(new object[] { 1, 3 }));
+        Assert.Equal(new[] { 500000, 1000000 }, Utils.ConvertWeightToPercentile(new object[] { 5000, 5000 }));
         int[] onlyMiddle = Utils.ConvertWeightToPercentile(new object[] { 0, 5, 0 });
         for (int i = 0; i < 50; ++i)
             Assert.Equal(1, Utils.SelectRandomIdxFromPercentile(onlyMiddle));

@@ -15,10 +15,9 @@ public class LevelTests
         GameLevel.I.StartGame();
     }
 
-    static void Touch(TouchPhase phase, float x, float axis = 0f)
+    static void Touch(TouchPhase phase, float x, float deltaX = 0f)
     {
-        Input.touches = new[] { new Touch { phase = phase, position = new Vector2(x, 600) } };
-        Input.SetAxis("Horizontal", axis);
+        Input.touches = new[] { new Touch { phase = phase, position = new Vector2(x, 600), deltaPosition = new Vector2(deltaX, 0) } };
         Host.Frame(Scenes.FrameLength);
     }
 
@@ -76,14 +75,14 @@ public class LevelTests
         var camera = Play.Root<Camera>("MainCamera");
         Touch(TouchPhase.Began, 100);
         Assert.Equal(0f, move.TargetX);
-        Touch(TouchPhase.Moved, 100, 0.4f);
-        Touch(TouchPhase.Moved, 100, 0.4f);
+        Touch(TouchPhase.Moved, 100, 40);
+        Touch(TouchPhase.Moved, 100, 40);
         Assert.Equal(0.4f, move.TargetX, 3);
-        Touch(TouchPhase.Moved, 100, -0.4f);
+        Touch(TouchPhase.Moved, 100, -40);
         Assert.Equal(0f, move.TargetX, 3);
-        Touch(TouchPhase.Moved, 540, 0.4f);
+        Touch(TouchPhase.Moved, 540, 40);
         float expected = camera.ScreenToWorldPoint(new Vector3(900, 600, 10)).x;
-        Touch(TouchPhase.Moved, 900, 0.4f);
+        Touch(TouchPhase.Moved, 900, 40);
         Assert.Equal(expected, move.TargetX, 3);
         Input.touches = new Touch[0];
         Scenes.Play(1f);

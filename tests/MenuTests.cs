@@ -70,6 +70,10 @@ public class MenuTests
         Assert.Equal("RGBA(0.600, 0.700, 0.700, 1.000)", image.color.ToString());
         lerp.LerpColor(new Vector2(0.75f, 0));
         Assert.Equal("RGBA(0.700, 0.500, 0.500, 1.000)", image.color.ToString());
+        lerp.LerpColor(new Vector2(2, 0));
+        Assert.Equal(new Color(0.4f, 0.2f, 0.6f), image.color);
+        lerp.LerpColor(new Vector2(-1, 0));
+        Assert.Equal(new Color(0.2f, 0.6f, 1f), image.color);
     }
 
     [Fact]

@@ -213,7 +213,7 @@ namespace TELVEREN.Foundation {
         }
 
         public bool Contains(KeyValuePair<string, object> item) {
-            return this.ContainsKey(item.Key);
+            return this.ContainsKey(item.Key) && Equals(this.Query(item.Key), item.Value);
         }
 
         public bool ContainsKey(string key) {
@@ -221,7 +221,7 @@ namespace TELVEREN.Foundation {
         }
 
         public bool Remove(KeyValuePair<string, object> item) {
-            return this.Remove(item.Key);
+            return this.Contains(item) && this.Remove(item.Key);
         }
 
         public bool Remove(string key) {

@@ -66,7 +66,7 @@ namespace TELVEREN.Foundation {
             int t = 0;
             int[] ret = new int[weights.Length];
             for (int i = 0; i < weights.Length; ++i) {
-                t += (int)weights[i] * MAX_PERCENTILE / total;
+                t += (int)((long)(int)weights[i] * MAX_PERCENTILE / total);
                 ret[i] = t;
             }
             ret[ret.Length - 1] = MAX_PERCENTILE;

@@ -106,9 +106,9 @@ namespace TELVEREN.Game {
         }
 
         private float GetInputDeltaX() {
-            // The horizontal axis is divided by dpi/400, so at 800 dpi a swipe counts half as much
-            // as at 400.
-            return (Input.GetAxis("Horizontal") / (Screen.dpi / (400.0f)));
+            // The touch's sideways move in pixels is divided by dpi/400, so at 800 dpi a swipe counts
+            // half as much as at 400; an unknown dpi (0) counts as 400.
+            return (Input.GetTouch(0).deltaPosition.x / (Screen.dpi > 0 ? Screen.dpi / (400.0f) : 1.0f));
         }
 
         private Vector3 GetInputPosition() {

@@ -25,11 +25,17 @@ namespace TELVEREN.UI {
             if (idx < 0) {
                 idx = 0;
             }
+            if (idx > largestIdx) {
+                idx = largestIdx;
+            }
 
             int idx2 = Mathf.CeilToInt(idxFloat);
-            // Clamped so x at or past 1 does not read past the last color.
+            // Clamped so x past 1 or below 0 does not read outside the colors.
             if (idx2 > largestIdx) {
                 idx2 = largestIdx;
+            }
+            if (idx2 < 0) {
+                idx2 = 0;
             }
 
             Color color = colors[idx];
