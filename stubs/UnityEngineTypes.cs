@@ -1,6 +1,5 @@
 // Stand-in for the game engine's values and services (UnityEngine): math, time, input, screen, resources, web requests; no renderer, physics or audio output.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
