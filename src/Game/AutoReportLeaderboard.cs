@@ -35,7 +35,7 @@ namespace TELVEREN.Game {
                 foreach (string levelIdx in levelIdxs)
                 {
                     int idx = int.Parse(levelIdx);
-                    string key = TELVEREN.Game.SaveData.PROGRESS_HIGHSCORE_KEY(idx);
+                    string key = SaveData.PROGRESS_HIGHSCORE_KEY(idx);
                     int progress = ObscuredPrefs.GetInt(key);
 
                     totalProgress += progress;
@@ -43,7 +43,7 @@ namespace TELVEREN.Game {
 
                 int score = Mathf.RoundToInt((float)(totalProgress * 100) / levelIdxs.Count);
 
-                TELVEREN.Game.SocialReport.UpdateLeaderboard("tcpp", score);
+                SocialReport.UpdateLeaderboard("tcpp", score);
 
                 // begin top medal premier
                 int totalPossibleMedals = 0;
@@ -67,7 +67,7 @@ namespace TELVEREN.Game {
 
                 score = Mathf.RoundToInt((float)(totalMedals * 10000) / totalPossibleMedals);
 
-                TELVEREN.Game.SocialReport.UpdateLeaderboard("tmpp", score);
+                SocialReport.UpdateLeaderboard("tmpp", score);
 
                 // begin top gold premier
                 int totalPossibleGold = 0;
@@ -75,7 +75,7 @@ namespace TELVEREN.Game {
                 foreach (KeyValuePair<string, object> kvp in conf)
                 {
                     int idx = int.Parse(kvp.Key);
-                    string key = TELVEREN.Game.SaveData.GOLD_HIGHSCORE_KEY(idx);
+                    string key = SaveData.GOLD_HIGHSCORE_KEY(idx);
 
                     int gold = ObscuredPrefs.GetInt(key);
                     totalGold += gold;
@@ -87,7 +87,7 @@ namespace TELVEREN.Game {
 
                 score = Mathf.RoundToInt((float)(totalGold * 10000) / totalPossibleGold);
 
-                TELVEREN.Game.SocialReport.UpdateLeaderboard("tgpp", score);
+                SocialReport.UpdateLeaderboard("tgpp", score);
             }
         }
     }

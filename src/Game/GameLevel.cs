@@ -229,8 +229,8 @@ namespace TELVEREN.Game
             Time.timeScale = 0.0f;
 
             // audio
-            if (ObscuredPrefs.HasKey("bgm"))
-                AudioListener.volume = ObscuredPrefs.GetBool("bgm") ? 1.0f : 0.0f;
+            if (ObscuredPrefs.HasKey(SaveData.BGM_KEY))
+                AudioListener.volume = ObscuredPrefs.GetBool(SaveData.BGM_KEY) ? 1.0f : 0.0f;
             
             // load selected ball
             string ballID = SaveData.GetCurrentBallID();

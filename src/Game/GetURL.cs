@@ -33,8 +33,8 @@ namespace TELVEREN.Game
 			remotePromoSettingName = Application.productName.Replace (" ", string.Empty);
 			prefab_CrossPromotion.gameObject.SetActive (false);
 			
-			if (ObscuredPrefs.HasKey ("gamecount")) {
-				localGameCount = ObscuredPrefs.GetInt ("gamecount");
+			if (ObscuredPrefs.HasKey (SaveData.GAME_COUNT)) {
+				localGameCount = ObscuredPrefs.GetInt (SaveData.GAME_COUNT);
 			}
 			
 			StartCoroutine ("Get");
@@ -161,7 +161,7 @@ namespace TELVEREN.Game
 				Log.Trace ("game count {0}<= {1}, we are not going to display crosspromo", localGameCount, promoCountSetting);
 				localGameCount = localGameCount + 1;
 			
-				ObscuredPrefs.SetInt ("gamecount", localGameCount);
+				ObscuredPrefs.SetInt (SaveData.GAME_COUNT, localGameCount);
 				SaveData.Save ();
 			
 			}
@@ -183,7 +183,7 @@ namespace TELVEREN.Game
 				Sprite spr = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), Vector2.zero);
 				promoPic.sprite = spr;
 				prefab_CrossPromotion.gameObject.SetActive (true);
-				ObscuredPrefs.SetInt ("gamecount", 0);
+				ObscuredPrefs.SetInt (SaveData.GAME_COUNT, 0);
 				SaveData.Save ();
 				
 			}

@@ -34,7 +34,7 @@ namespace TELVEREN.Game {
         /// </summary>
         public static string GetBigCoinRecord(int levelIdx) {
             string key = SaveData.LEVEL_BIGCOIN_KEY(levelIdx);
-            string record = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(key);
+            string record = ObscuredPrefs.GetString(key);
             if (!string.IsNullOrEmpty(record)) {
                 return record;
             }
@@ -85,10 +85,10 @@ namespace TELVEREN.Game {
 
             record = new String(recChars);
             string key = SaveData.LEVEL_BIGCOIN_KEY(LevelInfo.LevelIdx);
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString(key, record);
+            ObscuredPrefs.SetString(key, record);
 
-            int bigCoinCount = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("bigcoin");
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("bigcoin",
+            int bigCoinCount = ObscuredPrefs.GetInt(SaveData.TOTAL_BIGCOIN_KEY);
+            ObscuredPrefs.SetInt(SaveData.TOTAL_BIGCOIN_KEY,
                 bigCoinCount + coinIdxCache.Count);
         }
 
@@ -105,14 +105,14 @@ namespace TELVEREN.Game {
             int collected = goldCache + bonus;
 
             // Without a saved multiplier the amount is left unscaled.
-            if (CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey(SaveData.INCOME_MULTIPLIER)) {
-                int multi = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(SaveData.INCOME_MULTIPLIER);
+            if (ObscuredPrefs.HasKey(SaveData.INCOME_MULTIPLIER)) {
+                int multi = ObscuredPrefs.GetInt(SaveData.INCOME_MULTIPLIER);
                 collected *= multi;
             }
 
             Log.Trace("Recording {0} gained gold from cache.", collected);
-            int gold = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("gold");
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("gold", gold + collected);
+            int gold = ObscuredPrefs.GetInt(SaveData.GOLD_KEY);
+            ObscuredPrefs.SetInt(SaveData.GOLD_KEY, gold + collected);
 
             if (OnGoldChange != null) {
                 OnGoldChange();
@@ -120,7 +120,7 @@ namespace TELVEREN.Game {
         }
 
         public static void SpendGold(int amount) {
-            int gold = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("gold");
+            int gold = ObscuredPrefs.GetInt(SaveData.GOLD_KEY);
             // Spending more than the balance changes nothing and only logs an error.
             if (amount > gold) {
                 Log.Error("Insufficient gold for player to spend.");
@@ -128,7 +128,7 @@ namespace TELVEREN.Game {
             }
 
             Log.Trace("Spending {0} gold.", amount);
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("gold", gold - amount);
+            ObscuredPrefs.SetInt(SaveData.GOLD_KEY, gold - amount);
             if (OnGoldChange != null) {
                 OnGoldChange();
             }
@@ -144,10 +144,10 @@ namespace TELVEREN.Game {
             Log.Trace("Update gold highscore for level index {0}.", levelIdx);
             string key = SaveData.GOLD_HIGHSCORE_KEY(levelIdx);
 
-            int record = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(key);
+            int record = ObscuredPrefs.GetInt(key);
             // Only a higher run total overwrites the saved best for the level.
             if (goldHighscore > record) {
-                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt(key, goldHighscore);
+                ObscuredPrefs.SetInt(key, goldHighscore);
             }
         }
 
@@ -157,19 +157,19 @@ namespace TELVEREN.Game {
                 return true;
             }
 
-            Dbase all = TELVEREN.Foundation.ConfigManager.I.GetConfig("Balls");
+            Dbase all = ConfigManager.I.GetConfig("Balls");
             Dbase ball = all.QueryDbase(ballID);
 
             string unlockType = ball.QueryString("unlock_type");
             // Big-coin balls unlock once the saved total reaches the required count; others need a
             // saved purchase key.
             if (unlockType == "big_coin") {
-                int bigCoin = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("bigcoin");
+                int bigCoin = ObscuredPrefs.GetInt(SaveData.TOTAL_BIGCOIN_KEY);
                 return ball.QueryInt("count") <= bigCoin;
             }
 
             string key = SaveData.BALL_KEY(ballID);
-            return CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey(key);
+            return ObscuredPrefs.HasKey(key);
         }
     }
 }

@@ -76,11 +76,10 @@ namespace TELVEREN.Game
         public static string GetCurrentBallID()
         {
             // Used until a ball has been chosen and saved.
-            string ballID = "default";
-            string key = CURRENT_BALL_KEY;
-            if(ObscuredPrefs.HasKey(key))
+            string ballID = PlayerProperties.DEFAULT_BALL_ID;
+            if(ObscuredPrefs.HasKey(CURRENT_BALL_KEY))
             {
-                ballID = ObscuredPrefs.GetString(key);
+                ballID = ObscuredPrefs.GetString(CURRENT_BALL_KEY);
             }
             return ballID;
         }
