@@ -31,7 +31,7 @@ namespace TELVEREN.Game
 		{
 		
 			remotePromoSettingName = Application.productName.Replace (" ", string.Empty);
-			prefab_CrossPromotion.gameObject.SetActive (false);
+			prefab_CrossPromotion.SetActive (false);
 			
 			if (ObscuredPrefs.HasKey (SaveData.GAME_COUNT)) {
 				localGameCount = ObscuredPrefs.GetInt (SaveData.GAME_COUNT);
@@ -182,7 +182,7 @@ namespace TELVEREN.Game
 				var tex = www.texture;
 				Sprite spr = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), Vector2.zero);
 				promoPic.sprite = spr;
-				prefab_CrossPromotion.gameObject.SetActive (true);
+				prefab_CrossPromotion.SetActive (true);
 				ObscuredPrefs.SetInt (SaveData.GAME_COUNT, 0);
 				SaveData.Save ();
 				

@@ -50,16 +50,16 @@ namespace TELVEREN.Game {
 
             Transform ball = GameLevel.Ball;
             Vector3 pos = ball.position;
-            float deltaX = pos.x;
+            float ballX = pos.x;
 
-            float moveDist = targetX - deltaX;
+            float moveDist = targetX - ballX;
 
             // Assumes rightDir points mostly along +X; only its x part is used for overshoot
             // checks.
             Vector3 dir = rightDir.normalized * Time.deltaTime * speed;
             if (moveDist < 0) {
                 // Snap to the target instead of stepping past it, then stop.
-                if (deltaX - dir.x < targetX) {
+                if (ballX - dir.x < targetX) {
                     pos.x = targetX;
                     ball.position = pos;
 
@@ -69,7 +69,7 @@ namespace TELVEREN.Game {
                 ball.position -= dir;
             }
             else {
-                if (deltaX + dir.x > targetX) {
+                if (ballX + dir.x > targetX) {
                     pos.x = targetX;
                     ball.position = pos;
 

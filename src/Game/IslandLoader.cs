@@ -75,11 +75,11 @@ namespace TELVEREN.Game
                 var roots = scene.GetRootGameObjects();
                 // The island's first root object must carry IslandLength.
                 var root = roots[0];
-                var length = root.GetComponent<IslandLength>();
-                float halfLength = length.Length;
-                length.SetPosition(currentZ);
+                var island = root.GetComponent<IslandLength>();
+                float length = island.Length;
+                island.SetPosition(currentZ);
                 // The full length is added, so the next island starts where this one ends.
-                currentZ += halfLength; // in order connect to next island
+                currentZ += length; // in order connect to next island
                 currentIdx += 1;
 
                 loadings.Dequeue();

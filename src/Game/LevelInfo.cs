@@ -65,8 +65,7 @@ namespace TELVEREN.Game
             {
                 for(int i = 0;i < bigCoins.Length;++i)
                 {
-                    CollectBigCoin c = bigCoins[i];
-                    c.Init(i);
+                    bigCoins[i].Init(i);
                 }
             }
 

@@ -143,35 +143,32 @@ namespace TELVEREN.Game {
             Vector3 point = GetWorldPointFromInput();
             float deltaX = GetInputDeltaX();
 
-            float check = 0.0f;
+            float appliedSens = 0.0f;
 
-            float minSens = 0.0f;
-            float sensitivity = 0.0f;
-
-            minSens = minMobileSens;
-            sensitivity = mobileSensitivity;
+            float minSens = minMobileSens;
+            float sensitivity = mobileSensitivity;
 
             Transform ball = GameLevel.Ball;
             // Moving toward the finger's side uses full sensitivity; moving away uses the smaller
             // minimum.
             if (point.x < ball.position.x) {
                 if (deltaX < 0) {
-                    check = sensitivity;
+                    appliedSens = sensitivity;
                 }
                 else {
-                    check = minSens;
+                    appliedSens = minSens;
                 }
             }
             else {
                 if (deltaX < 0) {
-                    check = minSens;
+                    appliedSens = minSens;
                 }
                 else {
-                    check = sensitivity;
+                    appliedSens = sensitivity;
                 }
             }
 
-            horizontalMove.MoveXDistance(deltaX * check);
+            horizontalMove.MoveXDistance(deltaX * appliedSens);
 
             // Once the finger is within the switch distance of the ball, control hands over to
             // absolute mode for later frames.

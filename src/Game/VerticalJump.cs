@@ -86,13 +86,11 @@ namespace TELVEREN.Game {
             if (!isJumping) {
                 return;
             }
-            Vector3 pos = Vector3.zero;
-
             Transform ball = GameLevel.Ball;
             // Height comes from forward distance to the peak, so it stays in step with AutoMove.
             float dist = ball.position.z - originZ;
             float deltaY = QuadraticUtils.CalcY(steepness, 0, height, dist);
-            pos = ball.position;
+            Vector3 pos = ball.position;
             pos.y = originalY + deltaY;
             ball.position = pos;
         }
