@@ -89,45 +89,45 @@ namespace TELVEREN.Foundation {
 
         #endregion
 
-        #region System.Collections.Generic.IDictionary
+        #region IDictionary
 
-        void System.Collections.Generic.IDictionary<string, object>.Add(string key, object value) {
+        void IDictionary<string, object>.Add(string key, object value) {
             Add(key, value);
         }
 
-        bool System.Collections.Generic.IDictionary<string, object>.ContainsKey(string key) {
+        bool IDictionary<string, object>.ContainsKey(string key) {
             return ContainsKey(key);
         }
 
-        bool System.Collections.Generic.IDictionary<string, object>.Remove(string key) {
+        bool IDictionary<string, object>.Remove(string key) {
             return Remove(key);
         }
 
-        bool System.Collections.Generic.IDictionary<string, object>.TryGetValue(string key, out object value) {
+        bool IDictionary<string, object>.TryGetValue(string key, out object value) {
             return TryGetValue(key, out value);
         }
 
-        int System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<string, object>>.Count { get { return ((System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<string, object>>)data).Count; } }
+        int ICollection<KeyValuePair<string, object>>.Count { get { return data.Count; } }
 
-        bool System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<string, object>>.IsReadOnly { get { return ((System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<string, object>>)data).IsReadOnly; } }
+        bool ICollection<KeyValuePair<string, object>>.IsReadOnly { get { return ((ICollection<KeyValuePair<string, object>>)data).IsReadOnly; } }
 
-        void System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<string, object>>.Add(System.Collections.Generic.KeyValuePair<string, object> item) {
+        void ICollection<KeyValuePair<string, object>>.Add(KeyValuePair<string, object> item) {
             Add(item);
         }
 
-        void System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<string, object>>.Clear() {
+        void ICollection<KeyValuePair<string, object>>.Clear() {
             Clear();
         }
 
-        bool System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<string, object>>.Contains(System.Collections.Generic.KeyValuePair<string, object> item) {
+        bool ICollection<KeyValuePair<string, object>>.Contains(KeyValuePair<string, object> item) {
             return Contains(item);
         }
 
-        void System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<string, object>>.CopyTo(System.Collections.Generic.KeyValuePair<string, object>[] array, int arrayIndex) {
-            ((System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<string, object>>)data).CopyTo(array, arrayIndex);
+        void ICollection<KeyValuePair<string, object>>.CopyTo(KeyValuePair<string, object>[] array, int arrayIndex) {
+            ((ICollection<KeyValuePair<string, object>>)data).CopyTo(array, arrayIndex);
         }
 
-        bool System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<string, object>>.Remove(System.Collections.Generic.KeyValuePair<string, object> item) {
+        bool ICollection<KeyValuePair<string, object>>.Remove(KeyValuePair<string, object> item) {
             return Remove(item);
         }
 
@@ -135,8 +135,8 @@ namespace TELVEREN.Foundation {
 
         #region System.IEnumerable
         
-        System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<string, object>> System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, object>>.GetEnumerator() {
-            return ((System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, object>>)data).GetEnumerator();
+        IEnumerator<KeyValuePair<string, object>> IEnumerable<KeyValuePair<string, object>>.GetEnumerator() {
+            return ((IEnumerable<KeyValuePair<string, object>>)data).GetEnumerator();
         }
 
         System.Collections.IDictionaryEnumerator System.Collections.IDictionary.GetEnumerator() {
@@ -155,11 +155,11 @@ namespace TELVEREN.Foundation {
 
         #region class properties
 
-        public int Count { get { return ((System.Collections.ICollection)data).Count; } }
+        public int Count { get { return data.Count; } }
 
-        public ICollection<string> Keys { get { return ((IDictionary<string, object>)data).Keys; } }
+        public ICollection<string> Keys { get { return data.Keys; } }
 
-        public ICollection<object> Values { get { return ((IDictionary<string, object>)data).Values; } }
+        public ICollection<object> Values { get { return data.Values; } }
 
         public object this[string key] {
             get {
