@@ -89,7 +89,7 @@ namespace TELVEREN.Foundation {
 
         #endregion
 
-        #region IDictionary
+        #region System.Collections.Generic.IDictionary
 
         void IDictionary<string, object>.Add(string key, object value) {
             Add(key, value);
